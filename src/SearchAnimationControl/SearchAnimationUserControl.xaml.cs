@@ -1,11 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Eventing;
 using System.Windows.Threading;
-using id3;
 using System.Windows.Interop;
 using System.Windows.Media.Animation;
-using Excogitate.Windows.ColourPicker;
 
 namespace SearchAnimationControl
 {

@@ -13,6 +13,7 @@ using System.Text;
 using System.ComponentModel;
 using System.Xml;
 using EMUpdateClass;
+using HDX4VideoSites;
 using System.Threading;
 
 

@@ -30,7 +30,6 @@ using System.Reflection;
 
 using Microsoft.Win32;
 
-using id3;
 using DownloadData;
 using VideoSites;
 
@@ -602,6 +601,7 @@ namespace iCon
 			{
 				return;
 			}
+			menuDeleteItem_Click(sender, e);
 		}
 
 		private CFlvFinder flvFinder = new CFlvFinder();

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace iCon
+{
+	public partial class App : Application
+	{
+	}
+}
