@@ -172,8 +172,9 @@ namespace iCon
         }
 
         /// <summary>
-        /// Returns true for every status other than UNKNOWN, including the *_FREE values. An Open
-        /// or GetDRMStatus failure is swallowed, and drm then stays UNKNOWN, giving false.
+        /// Returns true for the *_PROTECTED statuses only; UNKNOWN, the *_FREE values and
+        /// CSS_REGION give false. An Open or GetDRMStatus failure is swallowed, and drm then stays
+        /// UNKNOWN, giving false.
         /// </summary>
         public bool IsDRM(string inputfile)
         {
@@ -194,16 +195,21 @@ namespace iCon
             {
             }
 
-            if (drm == EMR_DRM_STATUS.EMR_DRM_STATUS_UNKNOWN)
+            if (drm == EMR_DRM_STATUS.EMR_DRM_STATUS_ITUNES_PROTECTED
+                || drm == EMR_DRM_STATUS.EMR_DRM_STATUS_WMDRM9_PROTECTED
+                || drm == EMR_DRM_STATUS.EMR_DRM_STATUS_WMDRM10_PROTECTED
+                || drm == EMR_DRM_STATUS.EMR_DRM_STATUS_DIVX6_PROTECTED
+                || drm == EMR_DRM_STATUS.EMR_DRM_STATUS_CSS_PROTECTED)
             {
-                return false;
+                return true;
             }
-            return true;
+            return false;
         }
 
         /// <summary>
         /// Meant for disc folders, which is why it opens title 1. Unlike IsDRM, a failed Open
-        /// returns true. Any known status, including CSS_FREE, also returns true.
+        /// returns true. Otherwise only CSS_PROTECTED and CSS_REGION return true; CSS_FREE and
+        /// every other status return false.
         /// </summary>
         public bool IsCSS(string folder)
         {
@@ -225,11 +231,12 @@ namespace iCon
             {
             }
 
-            if (drm == EMR_DRM_STATUS.EMR_DRM_STATUS_UNKNOWN)
+            if (drm == EMR_DRM_STATUS.EMR_DRM_STATUS_CSS_PROTECTED
+                || drm == EMR_DRM_STATUS.EMR_DRM_STATUS_CSS_REGION)
             {
-                return false;
+                return true;
             }
-            return true;
+            return false;
         }
 
         public void AnalyzeFile(string inputfile)

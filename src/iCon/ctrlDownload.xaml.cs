@@ -127,6 +127,10 @@ namespace iCon
 
 		private void txtVideoLink_KeyDown(object sender, KeyEventArgs e)
 		{
+			if (e.Key == Key.Return)
+			{
+				btnAddLink_Click(sender, e);
+			}
 		}
 
 		public void AddItemToDownloadList(string inputurl)
