@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using System.Xml;
 
 namespace iCon
 {
@@ -10,14 +9,7 @@ namespace iCon
 		{
 			InitializeComponent();
 
-			string sFullPath = AppDomain.CurrentDomain.BaseDirectory;
-			sFullPath += "iCon.xml";
-			XmlDocument settings = new XmlDocument();
-			settings.Load(sFullPath);
-			XmlElement root = settings.DocumentElement;
-
-			XmlNode node_txt = root.SelectSingleNode("/iCon/Registration/@TXT_LIC_NOTIFIER");
-			txtMessage.Text = string.Format(node_txt.Value, days);
+			txtMessage.Text = string.Format(App.GetText("/iCon/Registration/@TXT_LIC_NOTIFIER"), days);
 		}
 
 		private void btnOK_Click(object sender, RoutedEventArgs e)

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using System.Xml;
 
 using Microsoft.Win32;
 
@@ -124,14 +123,7 @@ namespace iCon
 
 		protected void ShowMessage(string name)
 		{
-			string sFullPath = AppDomain.CurrentDomain.BaseDirectory;
-			sFullPath += "iCon.xml";
-			XmlDocument settings = new XmlDocument();
-			settings.Load(sFullPath);
-			XmlElement root = settings.DocumentElement;
-
-			XmlNode node_txt = root.SelectSingleNode("/iCon/Messages/@" + name);
-			wndMessage wnd = new wndMessage(node_txt.Value);
+			wndMessage wnd = new wndMessage(App.GetText("/iCon/Messages/@" + name));
 			wnd.ShowDialog();
 		}
 

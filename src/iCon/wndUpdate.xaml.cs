@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Net;
 using System.Windows;
-using System.Xml;
 
 namespace iCon
 {
@@ -58,14 +57,7 @@ namespace iCon
 
 		private string GetText(string name)
 		{
-			string sFullPath = AppDomain.CurrentDomain.BaseDirectory;
-			sFullPath += "iCon.xml";
-			XmlDocument settings = new XmlDocument();
-			settings.Load(sFullPath);
-			XmlElement root = settings.DocumentElement;
-
-			XmlNode node_txt = root.SelectSingleNode("/iCon/Update/@" + name);
-			return node_txt.Value;
+			return App.GetText("/iCon/Update/@" + name);
 		}
 
 		private void btnDownload_Click(object sender, RoutedEventArgs e)
