@@ -49,7 +49,8 @@ namespace VideoSites
 
 			Match title = PageTitle.Match(page);
 			sFLVVideoUrl = url;
-			sFLVVideoTitle = title.Success ? title.Groups[1].Value.Trim() : "";
+			// The title on one line: each line break (CRLF, LF or CR) becomes a space.
+			sFLVVideoTitle = title.Success ? Regex.Replace(title.Groups[1].Value.Trim(), @"\r\n?|\n", " ") : "";
 			return true;
 		}
 	}

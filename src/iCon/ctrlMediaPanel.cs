@@ -209,7 +209,8 @@ namespace iCon
 			}
 		}
 
-		// Collapsed chapter rows are stepped over.
+		// Collapsed chapter rows are stepped over. The row is started only while the player plays
+		// (its timer runs exactly then); when stopped, only the selection moves.
 		private void PlayNextVisibleRow(int step)
 		{
 			for (int i = MediaList.SelectedIndex + step; i >= 0 && i < MediaItems.Count; i += step)
@@ -217,7 +218,10 @@ namespace iCon
 				if (MediaItems[i].Visibility == Visibility.Visible)
 				{
 					MediaList.SelectedIndex = i;
-					PlayerPlay();
+					if (playerTimer.IsEnabled)
+					{
+						PlayerPlay();
+					}
 					return;
 				}
 			}

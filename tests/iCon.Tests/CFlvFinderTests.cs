@@ -20,7 +20,7 @@ namespace iCon.Tests
 		public void PlainLinkAndTitleAreFound()
 		{
 			bool found;
-			CFlvFinder finder = Find("<html><head><title>Cats &amp; Dogs: the movie</title></head><body>"
+			CFlvFinder finder = Find("<html><head><title>Cats &amp; Dogs:\r\nthe movie</title></head><body>"
 				+ "<a href=\"page.html\">x</a><embed src=\"player.swf\" flashvars=\"file=http://cdn.example.com/v/clip_01.flv\"/></body></html>", out found);
 
 			Assert.True(found);
