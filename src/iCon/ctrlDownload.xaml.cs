@@ -559,10 +559,15 @@ namespace iCon
 			int index = listViewDownload.SelectedIndex;
 
 			// The row that is currently downloading (index DownloadIndex - 1) is not removed while
-			// a client exists, since the callbacks still address it by index.
+			// a client exists, since the callbacks still address it by index. Removing a row above
+			// it moves it up by one, so DownloadIndex follows.
 			if (DownloadIndex != (index + 1) || this.VideoDownloadClient == null)
 			{
 				((ObservableCollection<FlashVideo>)listViewDownload.ItemsSource).RemoveAt(index);
+				if (index < DownloadIndex - 1)
+				{
+					DownloadIndex -= 1;
+				}
 			}
 
 			ICollectionView view = CollectionViewSource.GetDefaultView(listViewDownload.ItemsSource);
@@ -577,7 +582,7 @@ namespace iCon
 				return;
 			}
 
-			if (this.VideoDownloadClient != null)
+			if (bDownloading == true)
 			{
 				try
 				{
