@@ -80,7 +80,9 @@ namespace EMUpdateClass
 			if (cmp > 0)
 			{
 				bNewVersionFound = true;
-				sUpdateUrl = sUrl;
+				// The setup is run once downloaded, so it is fetched over TLS only: an http link
+				// is read as the same address over https.
+				sUpdateUrl = sUrl != null && sUrl.StartsWith("http://", StringComparison.OrdinalIgnoreCase) ? "https://" + sUrl.Substring(7) : sUrl;
 			}
 			else if (cmp == 0)
 			{

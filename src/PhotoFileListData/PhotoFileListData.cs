@@ -121,7 +121,7 @@ namespace PhotoFileListData
 			set
 			{
 				fileDatePhotoMade = value;
-				OnPropertyChanged("FileDate");
+				OnPropertyChanged("FileCaptureDate");
 			}
 			get
 			{

@@ -86,12 +86,18 @@ namespace iCon
             {
                 this.btnBuyNow.Visibility = Visibility.Hidden;
             }
+            if (o_RegSys != null)
+            {
+                o_RegSys.Close();
+            }
 
             //Get app install version
             try
             {
-                RegistryKey oRegSys = Registry.CurrentUser.OpenSubKey(g_sAppRegKey);
-                sAPPINSTALL_VERSION = oRegSys.GetValue("InstallVersion").ToString();
+                using (RegistryKey oRegSys = Registry.CurrentUser.OpenSubKey(g_sAppRegKey))
+                {
+                    sAPPINSTALL_VERSION = oRegSys.GetValue("InstallVersion").ToString();
+                }
             }
             catch
             {
@@ -106,7 +112,7 @@ namespace iCon
             ShowSplash();
         }
 
-        private string sUpdateINI = "http://www.ralbevel.com/software/iconvert.ini";
+        private string sUpdateINI = "https://www.ralbevel.com/software/iconvert.ini";
         private string sUpdatePID;
         public string sAPPINSTALL_VERSION;
 
@@ -134,6 +140,8 @@ namespace iCon
         {
             splashScreen w = new splashScreen();
             w.Show();
+            // Lets the splash render first: the sleep blocks this thread, which draws it.
+            w.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new Action(delegate { }));
             Thread.Sleep(2000);
             w.Close();
         }
@@ -584,12 +592,14 @@ namespace iCon
         private void btnTrialKey_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             string sTrialUrl = null;
-            RegistryKey oRegSys = Registry.CurrentUser.OpenSubKey(g_sAppRegKey);
-            try
+            using (RegistryKey oRegSys = Registry.CurrentUser.OpenSubKey(g_sAppRegKey))
             {
-                sTrialUrl = oRegSys.GetValue("TrialURL").ToString();
+                try
+                {
+                    sTrialUrl = oRegSys.GetValue("TrialURL").ToString();
+                }
+                catch { }
             }
-            catch { }
 
             //Start browser with trial access url
             GoToWebPage(sTrialUrl);
@@ -598,12 +608,14 @@ namespace iCon
         private void btnBuyNow_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             string sBuyUrl = null;
-            RegistryKey oRegSys = Registry.CurrentUser.OpenSubKey(g_sAppRegKey);
-            try
+            using (RegistryKey oRegSys = Registry.CurrentUser.OpenSubKey(g_sAppRegKey))
             {
-                sBuyUrl = oRegSys.GetValue("BuyURL").ToString();
+                try
+                {
+                    sBuyUrl = oRegSys.GetValue("BuyURL").ToString();
+                }
+                catch { }
             }
-            catch { }
 
             //Start browser with buy url
             GoToWebPage(sBuyUrl);
@@ -860,7 +872,12 @@ namespace iCon
                 p.Start();
             }
             catch
-            { }
+            {
+                // The setup did not start: iCon stays open and says so.
+                wndMessage oWindow = new wndMessage(App.GetText("/iCon/Update/@TXT_UPDATE_FAILED"));
+                oWindow.ShowDialog();
+                return;
+            }
 
             this.Close();
         }

@@ -47,8 +47,7 @@ namespace iCon
 		}
 
 		/// <summary>
-		/// Fills the row before it is listed: FileCaptureDate notifies under another name, so a
-		/// later change would not show. False when the file is no picture the decoder can read.
+		/// Fills the row before it is listed. False when the file is no picture the decoder can read.
 		/// </summary>
 		private bool ReadPhoto(string path, PhotoFileListItem item)
 		{

@@ -75,13 +75,17 @@ namespace iCon
 			{
 				// If the key does not exist, OpenSubKey returns null and the next line throws; the
 				// catch then creates the key and stores the current path.
-				RegistryKey rgSoftwareInfo = Registry.CurrentUser.OpenSubKey(windowsNTKey);
-				TextboxTargetPath.Text = (string)rgSoftwareInfo.GetValue("Path");
+				using (RegistryKey rgSoftwareInfo = Registry.CurrentUser.OpenSubKey(windowsNTKey))
+				{
+					TextboxTargetPath.Text = (string)rgSoftwareInfo.GetValue("Path");
+				}
 			}
 			catch
 			{
-				RegistryKey rgSoftwareInfo = Registry.CurrentUser.CreateSubKey(windowsNTKey);
-				rgSoftwareInfo.SetValue("Path", TextboxTargetPath.Text);
+				using (RegistryKey rgSoftwareInfo = Registry.CurrentUser.CreateSubKey(windowsNTKey))
+				{
+					rgSoftwareInfo.SetValue("Path", TextboxTargetPath.Text);
+				}
 			}
 		}
 
@@ -90,8 +94,10 @@ namespace iCon
 			string windowsNTKey = mainWindow.g_sAppRegKey + "\\Download";
 			// CreateSubKey also opens an existing key, so this works on the first and on later
 			// runs.
-			RegistryKey rgSoftwareInfo = Registry.CurrentUser.CreateSubKey(windowsNTKey);
-			rgSoftwareInfo.SetValue("Path", TextboxTargetPath.Text);
+			using (RegistryKey rgSoftwareInfo = Registry.CurrentUser.CreateSubKey(windowsNTKey))
+			{
+				rgSoftwareInfo.SetValue("Path", TextboxTargetPath.Text);
+			}
 		}
 
 		private void btnTargetPath_Click(object sender, RoutedEventArgs e)
@@ -152,35 +158,43 @@ namespace iCon
 
 				return;
 			}
-			// The worker reads the URL from this field, not from the text box.
-			sCurInputUrl = inputurl;
+			// The worker is handed the URL, not the text box. Each link is parsed with its own
+			// finder, so a link added while another is parsed keeps its own results.
+			CFlvFinder finder = new CFlvFinder();
+			finder.Init(mainWindow.g_sAppCompany, mainWindow.g_sAppTitle);
 
 			WorkerLinkParser = new BackgroundWorker();
 			WorkerLinkParser.DoWork += new System.ComponentModel.DoWorkEventHandler(WorkerLinkParser_DoWork);
 			WorkerLinkParser.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(WorkerLinkParser_RunWorkerCompleted);
-			WorkerLinkParser.RunWorkerAsync();
+			WorkerLinkParser.RunWorkerAsync(Tuple.Create(inputurl, finder));
 		}
 
 		private void WorkerLinkParser_DoWork(object sender, DoWorkEventArgs e)
 		{
-			string url = sCurInputUrl;
+			Tuple<string, CFlvFinder> link = (Tuple<string, CFlvFinder>)e.Argument;
 			try
 			{
 				// Any exception during parsing counts as "no video found".
-				bUrlFound = flvFinder.GetFLVVideoUrl(url);
+				if (link.Item2.GetFLVVideoUrl(link.Item1))
+				{
+					e.Result = link;
+				}
 			}
 			catch
 			{
-				bUrlFound = false;
 			}
 		}
 
 		private void WorkerLinkParser_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
 			// Runs on the UI thread because the worker was started there, so controls can be
-			// updated here.
+			// updated here. The fields are set from this link's own result.
+			Tuple<string, CFlvFinder> link = e.Result as Tuple<string, CFlvFinder>;
+			bUrlFound = link != null;
 			if (bUrlFound)
 			{
+				sCurInputUrl = link.Item1;
+				flvFinder = link.Item2;
 				AddVideoToDownloadList();
 
 				txtVideoLink.Text = null;
@@ -211,7 +225,7 @@ namespace iCon
 
 		private void AddVideoToDownloadList()
 		{
-			// Uses the title and URL left by the most recent successful parse.
+			// Uses the title and URL of the link whose parse has just completed.
 			string sFlashVideoTitle = flvFinder.sFLVVideoTitle;
 			// Characters that Windows does not allow in file names become spaces.
 			sFlashVideoTitle = sFlashVideoTitle.Replace("\\", " ");
@@ -332,8 +346,9 @@ namespace iCon
 				FlashVideo curvideo = null;
 
 				bool bLoopActive = false;
-				// Rows whose FileLink is not a valid absolute URI are skipped. If the end of the
-				// list is reached this way, the run stops and the UI is reset.
+				// Rows whose FileLink is not a valid absolute URI are skipped, and so are unchecked
+				// rows after them. If the end of the list is reached this way, the run stops and
+				// the UI is reset.
 				while (bLoopActive == false)
 				{
 					curvideo = ((ObservableCollection<FlashVideo>)listViewDownload.ItemsSource)[DownloadIndex];
@@ -345,6 +360,11 @@ namespace iCon
 					catch
 					{
 						DownloadIndex += 1;
+						// The skip goes on to the next checked row, as the scan above does.
+						while (DownloadIndex < listViewDownload.Items.Count && ((ObservableCollection<FlashVideo>)listViewDownload.ItemsSource)[DownloadIndex].IsSelected != true)
+						{
+							DownloadIndex += 1;
+						}
 
 						if (DownloadIndex >= listViewDownload.Items.Count)
 						{
@@ -428,7 +448,14 @@ namespace iCon
 		/// </summary>
 		private void DownloadFileCompletedCallback(object sender, AsyncCompletedEventArgs e)
 		{
-			if (bDownloadCanceled == false)
+			if (bDownloadCanceled == false && e.Error != null)
+			{
+				// A failed download leaves no broken file, and its row stays checked for the next
+				// Start.
+				File.Delete(sCurDownloadPath);
+				((ObservableCollection<FlashVideo>)listViewDownload.ItemsSource)[DownloadIndex - 1].Status = App.GetText("/iCon/Download/@TXT_DL_FAILED");
+			}
+			else if (bDownloadCanceled == false)
 			{
 				FlashVideo curvideo = ((ObservableCollection<FlashVideo>)listViewDownload.ItemsSource)[DownloadIndex - 1];
 				curvideo.ProgressValue = 100;

@@ -28,7 +28,7 @@ namespace iCon.Tests
 			Assert.True(read);
 			Assert.True(update.bNewVersionFound);
 			Assert.False(update.bCurVersionFound || update.bOldVersionFound);
-			Assert.Equal("http://example.com/setup_5_2_1.exe", update.sUpdateUrl);
+			Assert.Equal("https://example.com/setup_5_2_1.exe", update.sUpdateUrl);
 		}
 
 		[Theory]
