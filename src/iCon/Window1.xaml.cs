@@ -94,9 +94,9 @@ namespace iCon
             //Get app install version
             try
             {
-                using (RegistryKey oRegSys = Registry.CurrentUser.OpenSubKey(g_sAppRegKey))
+                using (RegistryKey rgAppKey = Registry.CurrentUser.OpenSubKey(g_sAppRegKey))
                 {
-                    sAPPINSTALL_VERSION = oRegSys.GetValue("InstallVersion").ToString();
+                    sAPPINSTALL_VERSION = rgAppKey.GetValue("InstallVersion").ToString();
                 }
             }
             catch

@@ -45,9 +45,9 @@ namespace iCon
 
 			mainWindow = Application.Current.MainWindow as Window1;
 
-			AssemblyTitleAttribute AssemblyTitleSetting = (AssemblyTitleAttribute)AssemblyTitleAttribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyTitleAttribute));
+			AssemblyTitleAttribute oAssemblyTitle = (AssemblyTitleAttribute)AssemblyTitleAttribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyTitleAttribute));
 			// The finder needs this setup before any link is parsed.
-			flvFinder.Init("Ralbevel Media", AssemblyTitleSetting.Title);
+			flvFinder.Init("Ralbevel Media", oAssemblyTitle.Title);
 
 			// set download folder
 			stdUserFolder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
@@ -70,33 +70,33 @@ namespace iCon
 
 		public void InitControl()
 		{
-			string windowsNTKey = mainWindow.g_sAppRegKey + "\\Download";
+			string downloadKeyName = mainWindow.g_sAppRegKey + "\\Download";
 			try
 			{
 				// If the key does not exist, OpenSubKey returns null and the next line throws; the
 				// catch then creates the key and stores the current path.
-				using (RegistryKey rgSoftwareInfo = Registry.CurrentUser.OpenSubKey(windowsNTKey))
+				using (RegistryKey rgDownload = Registry.CurrentUser.OpenSubKey(downloadKeyName))
 				{
-					TextboxTargetPath.Text = (string)rgSoftwareInfo.GetValue("Path");
+					TextboxTargetPath.Text = (string)rgDownload.GetValue("Path");
 				}
 			}
 			catch
 			{
-				using (RegistryKey rgSoftwareInfo = Registry.CurrentUser.CreateSubKey(windowsNTKey))
+				using (RegistryKey rgDownload = Registry.CurrentUser.CreateSubKey(downloadKeyName))
 				{
-					rgSoftwareInfo.SetValue("Path", TextboxTargetPath.Text);
+					rgDownload.SetValue("Path", TextboxTargetPath.Text);
 				}
 			}
 		}
 
 		public void CloseControl()
 		{
-			string windowsNTKey = mainWindow.g_sAppRegKey + "\\Download";
+			string downloadKeyName = mainWindow.g_sAppRegKey + "\\Download";
 			// CreateSubKey also opens an existing key, so this works on the first and on later
 			// runs.
-			using (RegistryKey rgSoftwareInfo = Registry.CurrentUser.CreateSubKey(windowsNTKey))
+			using (RegistryKey rgDownload = Registry.CurrentUser.CreateSubKey(downloadKeyName))
 			{
-				rgSoftwareInfo.SetValue("Path", TextboxTargetPath.Text);
+				rgDownload.SetValue("Path", TextboxTargetPath.Text);
 			}
 		}
 
@@ -109,8 +109,8 @@ namespace iCon
 				string newTargetPath = fb.SelectedPath;
 				// Adds a backslash unless the chosen folder already ends in one, e.g. "C:\Videos"
 				// becomes "C:\Videos\" and "D:\" stays "D:\".
-				string lastCharFavPath = newTargetPath.Remove(0, newTargetPath.Length - 1);
-				if (lastCharFavPath != "\\")
+				string lastCharTargetPath = newTargetPath.Remove(0, newTargetPath.Length - 1);
+				if (lastCharTargetPath != "\\")
 				{
 					newTargetPath = newTargetPath + "\\";
 				}
@@ -345,17 +345,17 @@ namespace iCon
 				Uri video_link = null;
 				FlashVideo curvideo = null;
 
-				bool bLoopActive = false;
+				bool bLinkValid = false;
 				// Rows whose FileLink is not a valid absolute URI are skipped, and so are unchecked
 				// rows after them. If the end of the list is reached this way, the run stops and
 				// the UI is reset.
-				while (bLoopActive == false)
+				while (bLinkValid == false)
 				{
 					curvideo = ((ObservableCollection<FlashVideo>)listViewDownload.ItemsSource)[DownloadIndex];
 					try
 					{
 						video_link = new Uri(curvideo.FileLink);
-						bLoopActive = true;
+						bLinkValid = true;
 					}
 					catch
 					{
@@ -384,18 +384,17 @@ namespace iCon
 
 
 
-				string targetfileName = null;
-				targetfileName = TextboxTargetPath.Text + curvideo.FileName + ".flv";
+				string targetfileName = TextboxTargetPath.Text + curvideo.FileName + ".flv";
 
-				FileInfo trackfileInfo = new FileInfo(targetfileName);
+				FileInfo targetfileInfo = new FileInfo(targetfileName);
 				int counter = 0;
 				// Never overwrites a file: "Title.flv", then "Title 1.flv", "Title 2.flv" and so
 				// on.
-				while (trackfileInfo.Exists == true)
+				while (targetfileInfo.Exists == true)
 				{
 					counter += 1;
 					targetfileName = TextboxTargetPath.Text + curvideo.FileName + " " + counter + ".flv";
-					trackfileInfo = new FileInfo(targetfileName);
+					targetfileInfo = new FileInfo(targetfileName);
 				}
 
 

@@ -19,10 +19,10 @@ namespace iCon
 
 		public void InitControl()
 		{
-			string windowsNTKey = mainWindow.g_sAppRegKey + "\\Settings";
+			string settingsKeyName = mainWindow.g_sAppRegKey + "\\Settings";
 			// On the first start the key is missing and every box stays unchecked; a missing value
 			// counts as unchecked too.
-			using (RegistryKey rgSettings = Registry.CurrentUser.OpenSubKey(windowsNTKey))
+			using (RegistryKey rgSettings = Registry.CurrentUser.OpenSubKey(settingsKeyName))
 			{
 				if (rgSettings == null)
 				{
@@ -37,8 +37,8 @@ namespace iCon
 
 		public void CloseControl()
 		{
-			string windowsNTKey = mainWindow.g_sAppRegKey + "\\Settings";
-			using (RegistryKey rgSettings = Registry.CurrentUser.CreateSubKey(windowsNTKey))
+			string settingsKeyName = mainWindow.g_sAppRegKey + "\\Settings";
+			using (RegistryKey rgSettings = Registry.CurrentUser.CreateSubKey(settingsKeyName))
 			{
 				rgSettings.SetValue("AutoUpdate", checkBoxAutoUpdate.IsChecked == true ? 1 : 0);
 				rgSettings.SetValue("StartMaximized", checkBoxStartMaximized.IsChecked == true ? 1 : 0);
