@@ -178,7 +178,6 @@ namespace iCon
         /// </summary>
         public bool IsDRM(string inputfile)
         {
-            IMediaReveal oMediaReveal = this.oMediaReveal;
             try
             {
                 oMediaReveal.Open(inputfile, EMR_OPEN_MODE.EMR_OPEN_READ, EMR_OPEN_SPEED.EMR_OPEN_FAST);
@@ -213,7 +212,6 @@ namespace iCon
         /// </summary>
         public bool IsCSS(string folder)
         {
-            IMediaReveal oMediaReveal = this.oMediaReveal;
             try
             {
                 oMediaReveal.Open(folder, EMR_OPEN_MODE.EMR_OPEN_TITLE_1, EMR_OPEN_SPEED.EMR_OPEN_FAST);
@@ -250,7 +248,6 @@ namespace iCon
                 return;
             }
 
-            IMediaReveal oMediaReveal = this.oMediaReveal;
             try
             {
                 // A failed Open is ignored. Each query below is wrapped on its own, so a failure
@@ -340,7 +337,7 @@ namespace iCon
             // three digits.
             if (llDuration > 0)
             {
-                llDuration /= 10000000;
+                llDuration /= TimeSpan.TicksPerSecond;
                 int duration_sec = (int)llDuration;
                 int duration_min = duration_sec / 60;
                 duration_sec %= 60;
@@ -391,7 +388,7 @@ namespace iCon
             {
                 oMediaReveal.GetNumberOfTitles(out iNumberOfTitles);
             }
-            catch (Exception ex)
+            catch
             {
             }
 
@@ -404,7 +401,7 @@ namespace iCon
                 // leaving size, frame rate and audio fields at 0 or empty.
                 oMediaReveal.GetTitleStreamsInfo(0, out streamsInfo);
             }
-            catch (Exception ex)
+            catch
             {
             }
 
@@ -414,7 +411,7 @@ namespace iCon
             {
                 streamsInfo.GetVideoStreamInfo(0, out videoStream);
             }
-            catch (Exception ex)
+            catch
             {
             }
 
@@ -462,7 +459,7 @@ namespace iCon
             {
                 streamsInfo.GetAudioStreamsInfo(0, out audioStream);
             }
-            catch (Exception ex)
+            catch
             {
             }
 
@@ -565,11 +562,11 @@ namespace iCon
             {
                 IMediaRevealComment comment;
                 oMediaReveal.GetCommnet(out comment);
-                uint commentccount;
+                uint commentCount;
                 string commentstring;
                 EMR_TAG_NAME tagtype;
-                comment.GetCommentsCount(out commentccount);
-                for (uint i = 0; i < commentccount; i++)
+                comment.GetCommentsCount(out commentCount);
+                for (uint i = 0; i < commentCount; i++)
                 {
                     comment.GetComment(i, out commentstring, out tagtype);
                     // Both "artist" and "author" entries fill sMetaArtist. The names are compared
@@ -626,7 +623,6 @@ namespace iCon
         /// </summary>
         public void AnalyzeCD(string inputpath, int track)
         {
-            IMediaReveal oMediaReveal = this.oMediaReveal;
             try
             {
                 oMediaReveal.Open(inputpath, EMR_OPEN_MODE.EMR_OPEN_TITLE_1, EMR_OPEN_SPEED.EMR_OPEN_FAST);
@@ -645,7 +641,7 @@ namespace iCon
 
             if (llDuration > 0)
             {
-                llDuration /= 10000000;
+                llDuration /= TimeSpan.TicksPerSecond;
                 int duration_sec = (int)llDuration;
                 int duration_min = duration_sec / 60;
                 duration_sec %= 60;
@@ -671,7 +667,7 @@ namespace iCon
             {
                 streamsInfo.GetAudioStreamsInfo(0, out audioStream);
             }
-            catch (Exception ex)
+            catch
             {
             }
 
@@ -779,8 +775,6 @@ namespace iCon
         /// </summary>
         public void AnalyzeVideoDVD(ctrlConvertVideo ctrl, string folder)
         {
-            ctrlConvertVideo ctrlConvertVideo = ctrl;
-            IMediaReveal oMediaReveal = this.oMediaReveal;
             try
             {
                 oMediaReveal.Open(folder, EMR_OPEN_MODE.EMR_OPEN_TITLE_1, EMR_OPEN_SPEED.EMR_OPEN_FAST);
@@ -942,11 +936,10 @@ namespace iCon
                     colSubpictureIDs.Add((int)dwStreamID);
                 }
 
-                string sPath = folder;
                 // On an optical drive the volume label names the rows. Otherwise the name of the
                 // directory two levels above folder is used. For example, D:\Rips\Movie\VIDEO_TS
                 // gives "Rips". A path with fewer levels makes Parent null and throws.
-                DriveInfo driveInfo = new DriveInfo(sPath);
+                DriveInfo driveInfo = new DriveInfo(folder);
                 string volume = null;
                 if (driveInfo.DriveType == DriveType.CDRom)
                 {
@@ -954,7 +947,7 @@ namespace iCon
                 }
                 else
                 {
-                    DirectoryInfo dirInfo = new DirectoryInfo(sPath);
+                    DirectoryInfo dirInfo = new DirectoryInfo(folder);
                     dirInfo = dirInfo.Parent;
                     dirInfo = dirInfo.Parent;
                     volume = dirInfo.Name;
@@ -968,7 +961,7 @@ namespace iCon
                 string sTime = "";
                 if (llDuration > 0)
                 {
-                    Int64 lTime = llDuration / 10000000;
+                    Int64 lTime = llDuration / TimeSpan.TicksPerSecond;
                     int duration_sec = (int)lTime;
                     int duration_min = duration_sec / 60;
                     duration_sec = duration_sec % 60;
@@ -1004,7 +997,7 @@ namespace iCon
                 item.lDuration = llDuration;
                 item.TitleNode = "+";
                 item.IsSelected = false;
-                (ctrlConvertVideo.listViewVideoDVD.ItemsSource as ObservableCollection<VideoDVDListData.VideoDVDListItem>).Add(item);
+                (ctrl.listViewVideoDVD.ItemsSource as ObservableCollection<VideoDVDListData.VideoDVDListItem>).Add(item);
 
                 uint uiNumberOfCh = 0;
                 streamsInfo.GetNumberOfChapters(ref uiNumberOfCh);
@@ -1019,7 +1012,7 @@ namespace iCon
                     string sTime2 = "";
                     if (descr.llDuration > 0)
                     {
-                        Int64 lTime2 = descr.llDuration / 10000000;
+                        Int64 lTime2 = descr.llDuration / TimeSpan.TicksPerSecond;
                         int duration_sec = (int)lTime2;
                         int duration_min = duration_sec / 60;
                         duration_sec = duration_sec % 60;
@@ -1050,7 +1043,7 @@ namespace iCon
                     item2.IsSelected = false;
                     // Chapter rows are added collapsed, directly after their title row.
                     item2.Visibility = Visibility.Collapsed;
-                    (ctrlConvertVideo.listViewVideoDVD.ItemsSource as ObservableCollection<VideoDVDListData.VideoDVDListItem>).Add(item2);
+                    (ctrl.listViewVideoDVD.ItemsSource as ObservableCollection<VideoDVDListData.VideoDVDListItem>).Add(item2);
                 }
             }
         }
@@ -1062,8 +1055,6 @@ namespace iCon
         /// </summary>
         public void AnalyzeAudioDVD(ctrlConvertAudio ctrl, string folder)
         {
-            ctrlConvertAudio ctrlConvertAudio = ctrl;
-            IMediaReveal oMediaReveal = this.oMediaReveal;
             try
             {
                 oMediaReveal.Open(folder, EMR_OPEN_MODE.EMR_OPEN_TITLE_1, EMR_OPEN_SPEED.EMR_OPEN_FAST);
@@ -1212,10 +1203,9 @@ namespace iCon
                     colSubpictureIDs.Add((int)dwStreamID);
                 }
 
-                string sPath = folder;
                 // This uses the same naming rule as AnalyzeVideoDVD: the drive label on an optical
                 // drive, otherwise the directory two levels above folder.
-                DriveInfo driveInfo = new DriveInfo(sPath);
+                DriveInfo driveInfo = new DriveInfo(folder);
                 string volume = null;
                 if (driveInfo.DriveType == DriveType.CDRom)
                 {
@@ -1223,7 +1213,7 @@ namespace iCon
                 }
                 else
                 {
-                    DirectoryInfo dirInfo = new DirectoryInfo(sPath);
+                    DirectoryInfo dirInfo = new DirectoryInfo(folder);
                     dirInfo = dirInfo.Parent;
                     dirInfo = dirInfo.Parent;
                     volume = dirInfo.Name;
@@ -1235,7 +1225,7 @@ namespace iCon
                 string sTime = "";
                 if (llDuration > 0)
                 {
-                    Int64 lTime = llDuration / 10000000;
+                    Int64 lTime = llDuration / TimeSpan.TicksPerSecond;
                     int duration_sec = (int)lTime;
                     int duration_min = duration_sec / 60;
                     duration_sec = duration_sec % 60;
@@ -1266,7 +1256,7 @@ namespace iCon
                 item.lDuration = llDuration;
                 item.TitleNode = "+";
                 item.IsSelected = false;
-                (ctrlConvertAudio.listViewAudioDVD.ItemsSource as ObservableCollection<VideoDVDListData.VideoDVDListItem>).Add(item);
+                (ctrl.listViewAudioDVD.ItemsSource as ObservableCollection<VideoDVDListData.VideoDVDListItem>).Add(item);
 
                 uint uiNumberOfChaps = 0;
                 streamsInfo.GetNumberOfChapters(ref uiNumberOfChaps);
@@ -1281,7 +1271,7 @@ namespace iCon
                     string sTime2 = "";
                     if (descr.llDuration > 0)
                     {
-                        Int64 lTime2 = descr.llDuration / 10000000;
+                        Int64 lTime2 = descr.llDuration / TimeSpan.TicksPerSecond;
                         int duration_sec = (int)lTime2;
                         int duration_min = duration_sec / 60;
                         duration_sec = duration_sec % 60;
@@ -1309,7 +1299,7 @@ namespace iCon
                     item2.lDuration = descr.llDuration;
                     item2.IsSelected = false;
                     item2.Visibility = Visibility.Collapsed;
-                    (ctrlConvertAudio.listViewAudioDVD.ItemsSource as ObservableCollection<VideoDVDListData.VideoDVDListItem>).Add(item2);
+                    (ctrl.listViewAudioDVD.ItemsSource as ObservableCollection<VideoDVDListData.VideoDVDListItem>).Add(item2);
                 }
             }
         }
