@@ -851,8 +851,7 @@ namespace iCon
                     wndUpdate modalWindow = new wndUpdate(m_sUpdateUrl, m_iRemainingUpdateDays);
 
                     // Open the modal dialog box.
-                    bool bRes = (bool)modalWindow.ShowDialog();
-                    if (bRes == true)
+                    if (modalWindow.ShowDialog() == true)
                     {
                         string sUpdateFilePath = modalWindow.m_sTempUpdatePath;
                         runUpdateAndClose(sUpdateFilePath);
@@ -965,7 +964,7 @@ namespace iCon
             // Construct path to help
             string exeDir = System.AppDomain.CurrentDomain.BaseDirectory;
             Process p = new System.Diagnostics.Process();
-            DirectoryInfo oDirInfo = new DirectoryInfo(@exeDir);
+            DirectoryInfo oDirInfo = new DirectoryInfo(exeDir);
             FileInfo[] HelpFiles = oDirInfo.GetFiles("*.chm");
 
             string HelpFileName = null;
